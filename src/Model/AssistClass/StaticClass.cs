@@ -87,7 +87,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
             return sb_ret.ToString().Trim();
         }
 
-        public static Byte[] String_To_Byte_List(String source_str, char[] interval_char)
+        public static Byte[] String_To_Byte_List(String source_str, params char[] interval_char)
         {
             // Null, empty or whitespace-only input returns null instead of an empty array.
             if (string.IsNullOrWhiteSpace(source_str))
