@@ -943,6 +943,12 @@ namespace RT12100BatteryVIew.ViewModel
                 }
             };
             #region Command
+            //扫描串口
+            Command_PortScan = new CommandClass
+            {
+                Action_Execute = obj => Port_List = StaticClass.GetPortNames()
+            };
+
             //选择串口
             Command_OperatePort = new CommandClass
             {
