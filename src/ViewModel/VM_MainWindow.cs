@@ -842,7 +842,8 @@ namespace RT12100BatteryVIew.ViewModel
             BackgroundWorker_SendCommand.DoWork += (arg1, arg2) =>
             {
                 // Working snapshot of the request. It is refreshed only when the requested status
-                // changes, so one mode's command and model stay consistent for the whole cycle.
+                // or module changes, so one mode's command and model stay consistent for the whole
+                // cycle.
                 ReturnModelClass returnmodelclass = new ReturnModelClass(null, string.Empty, null, RunStatusEnum.NONESTATUS);
                 SerilPort_Manager.Time_Out = Time_Out;
                 SerilPort_Manager.Verify_Strs = new List<string> { "$$" };
@@ -857,9 +858,10 @@ namespace RT12100BatteryVIew.ViewModel
                         return;
                     }
 
-                    // Compares statuses only. Replacing Data_Return_Analysis with a new object of
-                    // the same status is not picked up, and the old command keeps being sent.
-                    if (Data_Return_Analysis.Running_Status != returnmodelclass.Running_Status)
+                    // Compares statuses and modules. Replacing Data_Return_Analysis with a new
+                    // object of the same status and module is not picked up.
+                    if (Data_Return_Analysis.Running_Status != returnmodelclass.Running_Status ||
+                        Data_Return_Analysis.Module_Class != returnmodelclass.Module_Class)
                     {
                         lock (this)
                         {
@@ -1745,10 +1747,9 @@ namespace RT12100BatteryVIew.ViewModel
         /// </summary>
         private void MainRunMethod()
         {
-            // TakeWhile yields items only while titles match, so this finds "系统主界面" only when it
-            // is the first interface in the file.
+            // Finds "系统主界面" wherever it stands in the file.
             InterFaceClass interFaceClass =
-                System_Root.InterFaceClass_List.TakeWhile(ifc =>
+                System_Root.InterFaceClass_List.Where(ifc =>
                         ifc.Str_Title.Equals("系统主界面"))
                     .FirstOrDefault();
 
@@ -1828,8 +1829,8 @@ namespace RT12100BatteryVIew.ViewModel
                 // Column 0 must be the numeric record number. It is used for progress.
                 now_num = Convert.ToInt32(dataRow[0]);
                 Data_Record.Rows.Add(dataRow);
-                // Removes the trailing tab. Each line then ends with a comma after its last field.
-                stringBuilder.Remove(stringBuilder.Length - 1, 1).AppendLine();
+                // Removes the trailing ",\t", so each line ends with its last field.
+                stringBuilder.Remove(stringBuilder.Length - 2, 2).AppendLine();
             }
             StaticClass.WriteLog($@"{Record_Mation.Directory_Str}\{Record_Mation.GetLogFileName()}",stringBuilder.ToString());
 
