@@ -15,7 +15,10 @@ namespace RT12100BatteryVIew.Tests
     {
         private static string OutPath(params string[] parts) => Path.Combine(new[] { AppContext.BaseDirectory }.Concat(parts).ToArray());
 
-        private static string Reply(string name) => File.ReadAllText(OutPath("Data", name));
+        /// <summary>
+        /// The example reply of one command, kept under Data/.
+        /// </summary>
+        internal static string Reply(string name) => File.ReadAllText(OutPath("Data", name));
 
         [Fact]
         public void ConfigFiles_LoadAndMatchTheExampleReplies()

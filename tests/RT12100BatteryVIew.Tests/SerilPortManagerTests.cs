@@ -32,16 +32,14 @@ namespace RT12100BatteryVIew.Tests
             }
         }
 
-        private static string Reply(string name) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", name));
-
         [Fact]
         public void Connect_CommandIsAnsweredUpToPromptOrTimesOut()
         {
             Assert.True(manager.Open_Serial_Port(device.Slave_Path, 115200, out string str_error), str_error);
-            device.Answer = line => line == "info" ? Reply("info.txt") : null;
+            device.Answer = line => line == "info" ? ConfigFilesTests.Reply("info.txt") : null;
 
             Assert.True(manager.Write_Massage("info", 2000, out string result));
-            Assert.Equal(Reply("info.txt"), result);
+            Assert.Equal(ConfigFilesTests.Reply("info.txt"), result);
 
             Assert.False(manager.Write_Massage("unknown", 500, out result));
             Assert.Equal("get_return_timeout", result);
