@@ -12,7 +12,7 @@ namespace RT12100BatteryVIew.ViewModel
         /// <summary>
         /// 弹框按钮阻塞
         /// </summary>
-        public static AutoResetEvent WaitModel = new AutoResetEvent(false);
+        public static readonly AutoResetEvent WaitModel = new AutoResetEvent(false);
 
         private bool is_showdialog;
 
