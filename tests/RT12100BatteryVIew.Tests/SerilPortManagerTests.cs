@@ -95,6 +95,9 @@ namespace RT12100BatteryVIew.Tests
             Assert.True(manager.Write_Massage(be_first));
             Assert.Equal(new byte[] { 0x7E, 0x01, 0x43, 0x4C, 0x0D }, device.WaitReceived(5));
 
+            // A trailing separator or two in a row leave no empty byte.
+            Assert.Equal(new byte[] { 0x7E, 0x01 }, StaticClass.String_To_Byte_List("7E  01 ", ' '));
+
             // An empty setting gives no bytes, and sending them fails instead of throwing.
             Assert.Null(StaticClass.String_To_Byte_List(" ", ' '));
             Assert.False(manager.Write_Massage((byte[])null));

@@ -96,7 +96,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
             }
 
             Byte[] ret_byte_list = null;
-            String[] array = source_str.Split(interval_char);
+            String[] array = source_str.Split(interval_char, StringSplitOptions.RemoveEmptyEntries);
 
             if (array != null)
             {
