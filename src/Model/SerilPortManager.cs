@@ -114,11 +114,13 @@ namespace RT12100BatteryVIew.Model
                     break;
                 //byte[] list  数据
                 case 1:
-                    // In byte mode each chunk is handed straight to UpdateHander; nothing is
-                    // buffered here or signalled to a waiting writer.
+                    // In byte mode each chunk is kept in Buff_Byte and signalled to a waiting
+                    // writer before it is handed to UpdateHander.
                     var buff_len = this.Serial_Port.BytesToRead;
                     byte[] buff = new byte[buff_len];
                     this.Serial_Port.Read(buff, 0, buff_len);
+                    this.Buff_Byte.AddRange(buff);
+                    AutoResetEvent_Traffic.Set();
                     UpdateHander(buff);                   
                     break;
             }

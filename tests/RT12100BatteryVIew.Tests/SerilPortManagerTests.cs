@@ -142,6 +142,12 @@ namespace RT12100BatteryVIew.Tests
             Assert.Equal(frames[0].Frame, device.WaitReceived(132));
             lock (handed) { Assert.Equal(new byte[] { 0x15 }, handed); }
 
+            // A frame written with the byte-returning overload gets the device's answer back.
+            device.Answer = line => line.EndsWith("EOT") ? "\u0006" : null;
+            manager.Time_Out = 3000;
+            Assert.Equal(new byte[] { 0x06 }, manager.Write_Massage(Encoding.ASCII.GetBytes("EOT\n"), 0, out string str_ack));
+            Assert.Equal(string.Empty, str_ack);
+
             // Text mode again: the listener returns once the result text arrives.
             manager.Serial_Port_Status = 0;
             manager.Verify_Strs = new List<string> { "Updata is OK!", "Updata error!" };
