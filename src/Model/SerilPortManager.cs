@@ -158,8 +158,9 @@ namespace RT12100BatteryVIew.Model
                 {
                     this.Close_Serial_Port(out str_error);
                 }
-                // The handler is added on every open; Close_Serial_Port removes it, which keeps a
-                // reopen from wiring it twice.
+                // The handler is removed before it is added, so a reopen after a failed open
+                // does not wire it twice.
+                this.Serial_Port.DataReceived -= Serial_Port_DataReceived;
                 this.Serial_Port.DataReceived += Serial_Port_DataReceived;
                 this.Serial_Port.PortName = port_name;
                 this.Serial_Port.BaudRate = baudrate;
