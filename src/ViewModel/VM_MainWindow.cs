@@ -1132,6 +1132,8 @@ namespace RT12100BatteryVIew.ViewModel
             SerilPort_Manager.Verify_Strs = new List<string> { "Program start!" };
             if (!SerilPort_Manager.Write_Massage(upstr, 5000, out str_res))
             {
+                // No start answer ends the update at 100, which releases WaitModel and the tabs.
+                BackgroundWorker_SendCommand.ReportProgress(100, new ReturnModelClass(null, str_res, null, RunStatusEnum.UpdateStatus));
                 return;
             }
             // The "0:" prefix marks the device's start answer in the update log. Progress 0 keeps
