@@ -859,17 +859,19 @@ namespace RT12100BatteryVIew.ViewModel
                     }
 
                     // Compares statuses and modules. Replacing Data_Return_Analysis with a new
-                    // object of the same status and module is not picked up.
-                    if (Data_Return_Analysis.Running_Status != returnmodelclass.Running_Status ||
-                        Data_Return_Analysis.Module_Class != returnmodelclass.Module_Class)
+                    // object of the same status and module is not picked up. The request is read
+                    // once, so a replacement by the UI thread cannot mix two requests.
+                    ReturnModelClass data_return_analysis = Data_Return_Analysis;
+                    if (data_return_analysis.Running_Status != returnmodelclass.Running_Status ||
+                        data_return_analysis.Module_Class != returnmodelclass.Module_Class)
                     {
                         lock (this)
                         {
-                            returnmodelclass.Running_Status = Data_Return_Analysis.Running_Status;
-                            returnmodelclass.Interface_Model = Data_Return_Analysis.Interface_Model;
+                            returnmodelclass.Running_Status = data_return_analysis.Running_Status;
+                            returnmodelclass.Interface_Model = data_return_analysis.Interface_Model;
                             returnmodelclass.Str_Return = string.Empty;
-                            returnmodelclass.Module_Class = Data_Return_Analysis.Module_Class;
-                            returnmodelclass.XmodemFrameps = Data_Return_Analysis.XmodemFrameps;
+                            returnmodelclass.Module_Class = data_return_analysis.Module_Class;
+                            returnmodelclass.XmodemFrameps = data_return_analysis.XmodemFrameps;
 
                         }
                     }
