@@ -1577,6 +1577,7 @@ namespace RT12100BatteryVIew.ViewModel
                   // status is left as it was.
                   if (!SerilPort_Manager.Write_Massage(info_command, 2000, out baseinfo_str))
                   {
+                      Str_Operatelog = baseinfo_str;
                       return null;
                   }
 
@@ -1597,9 +1598,17 @@ namespace RT12100BatteryVIew.ViewModel
                   };
 
                   // The log file starts with the raw info reply and the table columns, before any
-                  // records.
-                  StaticClass.WriteLog($@"{Record_Mation.Directory_Str}\{Record_Mation.GetLogFileName()}",
-                      baseinfo_str, Data_Record);
+                  // records. A file that cannot be written abandons the read.
+                  try
+                  {
+                      StaticClass.WriteLog($@"{Record_Mation.Directory_Str}\{Record_Mation.GetLogFileName()}",
+                          baseinfo_str, Data_Record);
+                  }
+                  catch (Exception ex)
+                  {
+                      Str_Operatelog = ex.Message;
+                      return null;
+                  }
 
                   /*读取第一条*/
                   string str_first = string.Empty;
@@ -1613,6 +1622,7 @@ namespace RT12100BatteryVIew.ViewModel
 
             if (returnModelClass == null)
             {
+                Can_Tabcontorl_Changed = true;
                 return;
             }
 
@@ -1836,7 +1846,14 @@ namespace RT12100BatteryVIew.ViewModel
                 // Removes the trailing ",\t", so each line ends with its last field.
                 stringBuilder.Remove(stringBuilder.Length - 2, 2).AppendLine();
             }
-            StaticClass.WriteLog($@"{Record_Mation.Directory_Str}\{Record_Mation.GetLogFileName()}",stringBuilder.ToString());
+            try
+            {
+                StaticClass.WriteLog($@"{Record_Mation.Directory_Str}\{Record_Mation.GetLogFileName()}",stringBuilder.ToString());
+            }
+            catch (Exception ex)
+            {
+                Str_Operatelog = ex.Message;
+            }
 
 
             if (int.TryParse(RecordType_List[RecordType_Index].Str_Value, out int num_max) && now_num > 0)
@@ -1984,7 +2001,14 @@ namespace RT12100BatteryVIew.ViewModel
             //线程记录log
             Task.Run(() =>
             {
-                StaticClass.WriteLog(Path_Scanlog, Item_List_List);
+                try
+                {
+                    StaticClass.WriteLog(Path_Scanlog, Item_List_List);
+                }
+                catch (Exception ex)
+                {
+                    Str_Operatelog = ex.Message;
+                }
             });
         }
 

@@ -55,10 +55,13 @@ namespace RT12100BatteryVIew.Tests
 
             Assert.Equal(new[] { "infoProduct : BATPACK$$", "No,\"Volt,mV\"", "1,\t53200" }, File.ReadAllLines(path));
 
-            // With no columns the heading is still written, and the error stays inside.
+            // With no columns the heading is still written, and the error reaches the caller.
             string empty_path = Path.Combine(dir, "empty.csv");
-            StaticClass.WriteLog(empty_path, "info", new DataTable());
+            Assert.ThrowsAny<ArgumentException>(() => StaticClass.WriteLog(empty_path, "info", new DataTable()));
             Assert.Equal(new[] { "info" }, File.ReadAllLines(empty_path));
+
+            // Records that cannot be written are not lost without notice.
+            Assert.Throws<UnauthorizedAccessException>(() => StaticClass.WriteLog(dir, "1,\t53200\r\n"));
         }
 
         [Fact]

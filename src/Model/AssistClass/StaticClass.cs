@@ -176,13 +176,14 @@ namespace RT12100BatteryVIew.Model.AssistClass
                         infor.Append(dc_tmp).Append(",");
                     }
                     // This drops the trailing comma. With zero columns the builder is empty, so
-                    // this throws, and the catch swallows it after the heading is already written.
+                    // this throws after the heading is already written, and the caller gets it.
                     infor.Remove(infor.Length - 1, 1);
                     sw.WriteLine(infor.ToString());
                 }
             }
             catch (System.Exception ex)
             {
+                throw;
             }
         }
         /// <summary>
@@ -203,6 +204,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
             }
             catch (System.Exception ex)
             {
+                throw;
             }
         }
         /// <summary>
@@ -214,8 +216,8 @@ namespace RT12100BatteryVIew.Model.AssistClass
             {
                 Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
             }
-            // Unlike the overloads above, this one and the next have no try/catch, so IO errors
-            // reach the caller.
+            // This one and the next have no try/catch, so IO errors reach the caller, as they do
+            // from the two overloads above.
             using (StreamWriter sw = new StreamWriter(path, true, Encoding.Default))
             {
                 foreach (ObservableCollection<string> list in list_list)
