@@ -148,7 +148,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
         /// </summary>
         public static void WriteLog(string path, string infomation, DataTable dt)
         {
-            if (!Directory.Exists(System.IO.Path.GetDirectoryName(path)))
+            if (!Directory.Exists(System.IO.Path.GetDirectoryName(path)) && !string.IsNullOrWhiteSpace(System.IO.Path.GetDirectoryName(path)))
             {
                 Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
             }
@@ -191,7 +191,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
         /// </summary>
         public static void WriteLog(string path, string infomation)
         {
-            if (!Directory.Exists(System.IO.Path.GetDirectoryName(path)))
+            if (!Directory.Exists(System.IO.Path.GetDirectoryName(path)) && !string.IsNullOrWhiteSpace(System.IO.Path.GetDirectoryName(path)))
             {
                 Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
             }
@@ -212,7 +212,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
         /// </summary>
         public static void WriteLog(string path, ObservableCollection<ObservableCollection<string>> list_list)
         {
-            if (!Directory.Exists(System.IO.Path.GetDirectoryName(path)))
+            if (!Directory.Exists(System.IO.Path.GetDirectoryName(path)) && !string.IsNullOrWhiteSpace(System.IO.Path.GetDirectoryName(path)))
             {
                 Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
             }
@@ -237,7 +237,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
 
         public static void WriteLog(string path, ObservableCollection<ItemClass> item_classes)
         {
-            if (!Directory.Exists(System.IO.Path.GetDirectoryName(path)))
+            if (!Directory.Exists(System.IO.Path.GetDirectoryName(path)) && !string.IsNullOrWhiteSpace(System.IO.Path.GetDirectoryName(path)))
             {
                 Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
             }
