@@ -61,6 +61,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
                     string seri_str = (string)keyCom.GetValue(sName);
                     port_list.Add(seri_str);
                 }
+                keyCom.Close();
             }
             return port_list;
         }
