@@ -718,9 +718,9 @@ namespace RT12100BatteryVIew.ViewModel
         public VM_MainWindow()
         {
             ///基础数据
-            System_Root = StaticClass.SerialzeFile<RootClass>("Model\\ConfigFIles\\InterfaceFiles\\Systemfile.xml");
-            SignExplain_Root = StaticClass.SerialzeFile<SE_RootClass>("Model\\ConfigFIles\\SignExplainFiles\\SignExplain.xml");
-            FonctionConfig_Root = StaticClass.SerialzeFile<Fc_RootClass>("Model\\ConfigFIles\\FonctionConfigFileAndClass\\FonctionConfigFile.xml");
+            System_Root = StaticClass.DeserializeFile<RootClass>("Model\\ConfigFIles\\InterfaceFiles\\Systemfile.xml");
+            SignExplain_Root = StaticClass.DeserializeFile<SE_RootClass>("Model\\ConfigFIles\\SignExplainFiles\\SignExplain.xml");
+            FonctionConfig_Root = StaticClass.DeserializeFile<Fc_RootClass>("Model\\ConfigFIles\\FonctionConfigFileAndClass\\FonctionConfigFile.xml");
             // The set list is the same instance held by the config root, so progress and result
             // changes show up in both.
             FoncitonSet_List = FonctionConfig_Root.SetItemClass_List;

@@ -23,10 +23,10 @@ namespace RT12100BatteryVIew.Tests
         [Fact]
         public void ConfigFiles_LoadAndMatchTheExampleReplies()
         {
-            RootClass system_root = StaticClass.SerialzeFile<RootClass>(OutPath("Model", "ConfigFIles", "InterfaceFiles", "Systemfile.xml"));
-            SE_RootClass signexplain_root = StaticClass.SerialzeFile<SE_RootClass>(OutPath("Model", "ConfigFIles", "SignExplainFiles", "SignExplain.xml"));
-            Fc_RootClass fonctionconfig_root = StaticClass.SerialzeFile<Fc_RootClass>(OutPath("Model", "ConfigFIles", "FonctionConfigFileAndClass", "FonctionConfigFile.xml"));
-            Assert.Null(StaticClass.SerialzeFile<RootClass>(OutPath("Model", "missing.xml")));
+            RootClass system_root = StaticClass.DeserializeFile<RootClass>(OutPath("Model", "ConfigFIles", "InterfaceFiles", "Systemfile.xml"));
+            SE_RootClass signexplain_root = StaticClass.DeserializeFile<SE_RootClass>(OutPath("Model", "ConfigFIles", "SignExplainFiles", "SignExplain.xml"));
+            Fc_RootClass fonctionconfig_root = StaticClass.DeserializeFile<Fc_RootClass>(OutPath("Model", "ConfigFIles", "FonctionConfigFileAndClass", "FonctionConfigFile.xml"));
+            Assert.Null(StaticClass.DeserializeFile<RootClass>(OutPath("Model", "missing.xml")));
 
             // title, example reply, whether the regex cuts each line of a list
             var replies = new (string, string, bool)[]

@@ -21,7 +21,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
         /// 反序列化XML配置文件
         /// </summary>
         /// <typeparam name="T">要反序列化的类型</typeparam>
-        public static T SerialzeFile<T>(string file_path)
+        public static T DeserializeFile<T>(string file_path)
         {
             // This method returns default(T) on any error instead of throwing, so callers must
             // check for null or default. The error message is only written to the console.
@@ -73,7 +73,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
         /// <summary>
         /// 字节数组转成对应hex形式的字符数组，以空格分隔
         /// </summary>
-        public static string Byte_List_To_Sring(byte[] byte_list)
+        public static string Byte_List_To_String(byte[] byte_list)
         {
             StringBuilder sb_ret = new StringBuilder();
 
