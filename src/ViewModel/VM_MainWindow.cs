@@ -1392,8 +1392,8 @@ namespace RT12100BatteryVIew.ViewModel
                                 // Progress per 125 ms tick while the command runs, floored to 2
                                 // decimals. With a 33.33 share and Str_Outtime 2000, 33.33 / 2000
                                 // * 100 gives 1.66 per tick.
-                                double game_ms = setp_prog / Convert.ToInt32(item.Str_Outtime) * 100;
-                                game_ms = Math.Floor(game_ms * 100) / 100;
+                                double tick_prog = setp_prog / Convert.ToInt32(item.Str_Outtime) * 100;
+                                tick_prog = Math.Floor(tick_prog * 100) / 100;
                                 double num = 0;
                                 while (num < setp_prog)
                                 {
@@ -1403,33 +1403,33 @@ namespace RT12100BatteryVIew.ViewModel
                                         return false;
                                     }
 
-                                    num += game_ms;
+                                    num += tick_prog;
                                     // The animation stops before the bar would reach 100.
-                                    if (setitemmodel.Prog_Value + game_ms >= 100)
+                                    if (setitemmodel.Prog_Value + tick_prog >= 100)
                                     {
                                         break;
                                     }
 
                                     setitemmodel.Prog_Value =
-                                        Math.Floor((setitemmodel.Prog_Value + game_ms) * 100) / 100;
+                                        Math.Floor((setitemmodel.Prog_Value + tick_prog) * 100) / 100;
                                 }
 
                                 return true;
                             });
 
 
-                            string str_abc = Vm_Dialgo_Control.Str_Explain;
+                            string str_input = Vm_Dialgo_Control.Str_Explain;
                             string str_result = string.Empty;
 
                             // A date command with no user input uses the local clock, formatted as
                             // "yy MM dd HH mm ss".
-                            if (string.IsNullOrWhiteSpace(str_abc) && item.Str_Command.StartsWith("date"))
+                            if (string.IsNullOrWhiteSpace(str_input) && item.Str_Command.StartsWith("date"))
                             {
-                                str_abc = DateTime.Now.ToString("yy MM dd HH mm ss");
+                                str_input = DateTime.Now.ToString("yy MM dd HH mm ss");
                             }
 
                             // Str_Command is a format string, and {0} receives the user input.
-                            string str_comm = string.Format(item.Str_Command, str_abc);
+                            string str_comm = string.Format(item.Str_Command, str_input);
 
 
                             SerilPort_Manager.Verify_Strs = new List<string> { "$$" };
@@ -2117,17 +2117,17 @@ namespace RT12100BatteryVIew.ViewModel
             }
             else if (str_tranlate == "SE")
             {
-                StringBuilder abc = new StringBuilder();
+                StringBuilder sb_explain = new StringBuilder();
                 string[] str_values = str_value.Split('/');
                 for (int i = 0; i < str_values.Length; i++)
                 {
                     string item = str_values[i];
-                    abc.Append(SignExplain_Root.Item_List.FirstOrDefault(obj => obj.Str_Key.Equals(item))
+                    sb_explain.Append(SignExplain_Root.Item_List.FirstOrDefault(obj => obj.Str_Key.Equals(item))
                         ?.Str_Value);
-                    abc.Append("/");
+                    sb_explain.Append("/");
                 }
 
-                return abc.Remove(abc.Length - 1, 1).ToString();
+                return sb_explain.Remove(sb_explain.Length - 1, 1).ToString();
             }
             else if (str_tranlate.Contains("*"))
             {
