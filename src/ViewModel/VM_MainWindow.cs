@@ -89,15 +89,15 @@ namespace RT12100BatteryVIew.ViewModel
             }
         }
 
-        private bool is_coing;
+        private bool is_connecting;
 
-        public bool Is_Coing
+        public bool Is_Connecting
         {
-            get => is_coing;
+            get => is_connecting;
             set
             {
-                is_coing = value;
-                PropertyChanged_Method(nameof(Is_Coing));
+                is_connecting = value;
+                PropertyChanged_Method(nameof(Is_Connecting));
             }
         }
 
@@ -959,7 +959,7 @@ namespace RT12100BatteryVIew.ViewModel
                 Fun_CanExecute = obj => true,
                 Action_Execute = obj =>
                 {
-                    Is_Coing = true;
+                    Is_Connecting = true;
                     // Passes the current open state, so the same command closes an open port and
                     // opens a closed one.
                     Connect_Device_Method(Is_PortOpen);
@@ -2100,7 +2100,7 @@ namespace RT12100BatteryVIew.ViewModel
                 Str_Operatelog = str_result;
             }
 
-            Is_Coing = false;
+            Is_Connecting = false;
         }
 
         /// <summary>
@@ -2199,7 +2199,7 @@ namespace RT12100BatteryVIew.ViewModel
                 null, RunStatusEnum.NONESTATUS);
             Status_Updateing = 0;
             Is_Record_End = true;
-            Is_Coing = false;
+            Is_Connecting = false;
 
 
             /*首页标题*/
