@@ -51,7 +51,7 @@ namespace RT12100BatteryVIew.ViewModel
         /// <summary>
         /// 弹框模型
         /// </summary>
-        public VM_DialogContorl Vm_Dialgo_Control { get; set; }
+        public VM_DialogContorl Vm_Dialog_Control { get; set; }
         /// <summary>
         /// 扫描端口
         /// </summary>
@@ -726,7 +726,7 @@ namespace RT12100BatteryVIew.ViewModel
             FoncitonSet_List = FonctionConfig_Root.SetItemClass_List;
 
             /*弹框*/
-            Vm_Dialgo_Control = new VM_DialogContorl { Is_Showdialog = false };
+            Vm_Dialog_Control = new VM_DialogContorl { Is_Showdialog = false };
 
             BackgroundWorker_SendCommand = new BackgroundWorker
             {
@@ -801,21 +801,21 @@ namespace RT12100BatteryVIew.ViewModel
                                 Data_Return_Analysis.Running_Status = RunStatusEnum.NONESTATUS;
                                 if (returnModelClass_UP.Str_Return.Contains("Updata is OK!"))
                                 {
-                                    Vm_Dialgo_Control.Is_Show_Cancel = false;
-                                    Vm_Dialgo_Control.Input_Type = 0;
-                                    Vm_Dialgo_Control.Level_Hint = 0;
-                                    Vm_Dialgo_Control.Str_Hint = "tips";
-                                    Vm_Dialgo_Control.Str_Explain = "updatesuccess";
-                                    Vm_Dialgo_Control.Is_Showdialog = true;
+                                    Vm_Dialog_Control.Is_Show_Cancel = false;
+                                    Vm_Dialog_Control.Input_Type = 0;
+                                    Vm_Dialog_Control.Level_Hint = 0;
+                                    Vm_Dialog_Control.Str_Hint = "tips";
+                                    Vm_Dialog_Control.Str_Explain = "updatesuccess";
+                                    Vm_Dialog_Control.Is_Showdialog = true;
                                 }
                                 if (returnModelClass_UP.Str_Return.Contains("Updata error!"))
                                 {
-                                    Vm_Dialgo_Control.Is_Show_Cancel = false;
-                                    Vm_Dialgo_Control.Input_Type = 0;
-                                    Vm_Dialgo_Control.Level_Hint = 2;
-                                    Vm_Dialgo_Control.Str_Hint = "tips";
-                                    Vm_Dialgo_Control.Str_Explain = "updatefail";
-                                    Vm_Dialgo_Control.Is_Showdialog = true;
+                                    Vm_Dialog_Control.Is_Show_Cancel = false;
+                                    Vm_Dialog_Control.Input_Type = 0;
+                                    Vm_Dialog_Control.Level_Hint = 2;
+                                    Vm_Dialog_Control.Str_Hint = "tips";
+                                    Vm_Dialog_Control.Str_Explain = "updatefail";
+                                    Vm_Dialog_Control.Is_Showdialog = true;
                                 }
                                 // Resets to the idle state so the next update button press starts
                                 // a fresh transfer.
@@ -986,22 +986,22 @@ namespace RT12100BatteryVIew.ViewModel
                         // Entering the log tab shows a one-at-a-time warning and starts reading
                         // the record totals.
                         case 3:
-                            Vm_Dialgo_Control.Is_Show_Cancel = false;
-                            Vm_Dialgo_Control.Input_Type = 0;
-                            Vm_Dialgo_Control.Level_Hint = 1;
-                            Vm_Dialgo_Control.Str_Hint = "tips";
-                            Vm_Dialgo_Control.Str_Explain = "logscanonlyone";
-                            Vm_Dialgo_Control.Is_Showdialog = true;
+                            Vm_Dialog_Control.Is_Show_Cancel = false;
+                            Vm_Dialog_Control.Input_Type = 0;
+                            Vm_Dialog_Control.Level_Hint = 1;
+                            Vm_Dialog_Control.Str_Hint = "tips";
+                            Vm_Dialog_Control.Str_Explain = "logscanonlyone";
+                            Vm_Dialog_Control.Is_Showdialog = true;
                             RecordTotalMethod();
                             break;
 
                         case 4:
-                            Vm_Dialgo_Control.Is_Show_Cancel = false;
-                            Vm_Dialgo_Control.Input_Type = 0;
-                            Vm_Dialgo_Control.Level_Hint = 2;
-                            Vm_Dialgo_Control.Str_Hint = "tips";
-                            Vm_Dialgo_Control.Str_Explain = "updateonlyone";
-                            Vm_Dialgo_Control.Is_Showdialog = true;
+                            Vm_Dialog_Control.Is_Show_Cancel = false;
+                            Vm_Dialog_Control.Input_Type = 0;
+                            Vm_Dialog_Control.Level_Hint = 2;
+                            Vm_Dialog_Control.Str_Hint = "tips";
+                            Vm_Dialog_Control.Str_Explain = "updateonlyone";
+                            Vm_Dialog_Control.Is_Showdialog = true;
                             break;
 
                         default:
@@ -1016,7 +1016,7 @@ namespace RT12100BatteryVIew.ViewModel
                             }
                             else
                             {
-                                Vm_Dialgo_Control.Is_Showdialog = false;
+                                Vm_Dialog_Control.Is_Showdialog = false;
                             }
                             break;
 
@@ -1093,12 +1093,12 @@ namespace RT12100BatteryVIew.ViewModel
             {
                 Action_Execute = obj =>
                 {
-                    Vm_Dialgo_Control.Is_Show_Cancel = false;
-                    Vm_Dialgo_Control.Input_Type = 0;
-                    Vm_Dialgo_Control.Level_Hint = -1;
-                    Vm_Dialgo_Control.Str_Hint = "about";
-                    Vm_Dialgo_Control.Str_Explain = ConfigurationManager.AppSettings["versions"];
-                    Vm_Dialgo_Control.Is_Showdialog = true;
+                    Vm_Dialog_Control.Is_Show_Cancel = false;
+                    Vm_Dialog_Control.Input_Type = 0;
+                    Vm_Dialog_Control.Level_Hint = -1;
+                    Vm_Dialog_Control.Str_Hint = "about";
+                    Vm_Dialog_Control.Str_Explain = ConfigurationManager.AppSettings["versions"];
+                    Vm_Dialog_Control.Is_Showdialog = true;
                 }
             };
             #endregion
@@ -1349,23 +1349,23 @@ namespace RT12100BatteryVIew.ViewModel
                 {
                     case "0":
 
-                        Vm_Dialgo_Control.Is_Show_Cancel = true;
+                        Vm_Dialog_Control.Is_Show_Cancel = true;
                         // With Input_Type 1 the prompt starts with the text "en" in its
                         // explanation field; other types start empty.
-                        Vm_Dialgo_Control.Input_Type = Convert.ToInt32(item.Input_Type);
-                        if (Vm_Dialgo_Control.Input_Type == 1)
+                        Vm_Dialog_Control.Input_Type = Convert.ToInt32(item.Input_Type);
+                        if (Vm_Dialog_Control.Input_Type == 1)
                         {
-                            Vm_Dialgo_Control.Str_Explain = "en";
+                            Vm_Dialog_Control.Str_Explain = "en";
                         }
                         else
                         {
-                            Vm_Dialgo_Control.Str_Explain = "";
+                            Vm_Dialog_Control.Str_Explain = "";
                         }
 
                         setitemmodel.Prog_Value += setp_prog;
-                        Vm_Dialgo_Control.Level_Hint = -1;
-                        Vm_Dialgo_Control.Str_Hint = item.Str_Hint;
-                        Vm_Dialgo_Control.Is_Showdialog = true;
+                        Vm_Dialog_Control.Level_Hint = -1;
+                        Vm_Dialog_Control.Str_Hint = item.Str_Hint;
+                        Vm_Dialog_Control.Is_Showdialog = true;
 
                         // A prompt step always succeeds. Its answer is consumed by the following
                         // type "1" step.
@@ -1380,7 +1380,7 @@ namespace RT12100BatteryVIew.ViewModel
                         {
                             /*异步计数*/
                             VM_DialogContorl.WaitModel.WaitOne();
-                            if (!Vm_Dialgo_Control.Bool_Result)
+                            if (!Vm_Dialog_Control.Bool_Result)
                             {
                                 return false;
                             }
@@ -1418,7 +1418,7 @@ namespace RT12100BatteryVIew.ViewModel
                             });
 
 
-                            string str_input = Vm_Dialgo_Control.Str_Explain;
+                            string str_input = Vm_Dialog_Control.Str_Explain;
                             string str_result = string.Empty;
 
                             // A date command with no user input uses the local clock, formatted as
@@ -1451,7 +1451,7 @@ namespace RT12100BatteryVIew.ViewModel
                         if (isSetSuccess)
                         {
                             // Clears the consumed input, so a later step does not reuse it.
-                            Vm_Dialgo_Control.Str_Explain = string.Empty;
+                            Vm_Dialog_Control.Str_Explain = string.Empty;
                         }
 
                         break;
