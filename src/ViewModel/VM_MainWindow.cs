@@ -664,16 +664,16 @@ namespace RT12100BatteryVIew.ViewModel
         /// <summary>
         /// 功能设定列表
         /// </summary>
-        private ObservableCollection<SetItemClass> foncitonset_list;
+        private ObservableCollection<SetItemClass> fonctionset_list;
 
 
-        public ObservableCollection<SetItemClass> FoncitonSet_List
+        public ObservableCollection<SetItemClass> FonctionSet_List
         {
-            get => foncitonset_list;
+            get => fonctionset_list;
             set
             {
-                foncitonset_list = value;
-                PropertyChanged_Method(nameof(FoncitonSet_List));
+                fonctionset_list = value;
+                PropertyChanged_Method(nameof(FonctionSet_List));
             }
         }
 
@@ -723,7 +723,7 @@ namespace RT12100BatteryVIew.ViewModel
             FonctionConfig_Root = StaticClass.DeserializeFile<Fc_RootClass>("Model\\ConfigFIles\\FonctionConfigFileAndClass\\FonctionConfigFile.xml");
             // The set list is the same instance held by the config root, so progress and result
             // changes show up in both.
-            FoncitonSet_List = FonctionConfig_Root.SetItemClass_List;
+            FonctionSet_List = FonctionConfig_Root.SetItemClass_List;
 
             /*弹框*/
             Vm_Dialog_Control = new VM_DialogContorl { Is_Showdialog = false };
@@ -1324,7 +1324,7 @@ namespace RT12100BatteryVIew.ViewModel
         /// </summary>
         private async void ShowInputMethod(string str_key)
         {
-            SetItemClass setitemmodel = FoncitonSet_List.FirstOrDefault(setitem => setitem.Str_Key == str_key);
+            SetItemClass setitemmodel = FonctionSet_List.FirstOrDefault(setitem => setitem.Str_Key == str_key);
 
             if (setitemmodel == null)
             {
