@@ -1339,9 +1339,9 @@ namespace RT12100BatteryVIew.ViewModel
             setitemmodel.Str_Result = "onseting";
             setitemmodel.Prog_Value = 0;
             // Per-step progress share, floored to 2 decimals. With 3 steps this is 33.33.
-            double setp_prog = Math.Floor(100.0 / setitemmodel.Setp_List.Count() * 100) / 100;
+            double step_prog = Math.Floor(100.0 / setitemmodel.Step_List.Count() * 100) / 100;
 
-            foreach (StepClass item in setitemmodel.Setp_List)
+            foreach (StepClass item in setitemmodel.Step_List)
             {
                 isSetSuccess = false;
                 //方法定义需要异步执行
@@ -1362,7 +1362,7 @@ namespace RT12100BatteryVIew.ViewModel
                             Vm_Dialog_Control.Str_Explain = "";
                         }
 
-                        setitemmodel.Prog_Value += setp_prog;
+                        setitemmodel.Prog_Value += step_prog;
                         Vm_Dialog_Control.Level_Hint = -1;
                         Vm_Dialog_Control.Str_Hint = item.Str_Hint;
                         Vm_Dialog_Control.Is_Showdialog = true;
@@ -1392,10 +1392,10 @@ namespace RT12100BatteryVIew.ViewModel
                                 // Progress per 125 ms tick while the command runs, floored to 2
                                 // decimals. With a 33.33 share and Str_Outtime 2000, 33.33 / 2000
                                 // * 100 gives 1.66 per tick.
-                                double tick_prog = setp_prog / Convert.ToInt32(item.Str_Outtime) * 100;
+                                double tick_prog = step_prog / Convert.ToInt32(item.Str_Outtime) * 100;
                                 tick_prog = Math.Floor(tick_prog * 100) / 100;
                                 double num = 0;
-                                while (num < setp_prog)
+                                while (num < step_prog)
                                 {
                                     Thread.Sleep(125);
                                     if (cts_timenum.IsCancellationRequested)
@@ -1446,7 +1446,7 @@ namespace RT12100BatteryVIew.ViewModel
                         });
                         // Overwrites the animated value, so each type "1" step ends at exactly its
                         // share whatever the ticks reached.
-                        setitemmodel.Prog_Value = old_prog + setp_prog;
+                        setitemmodel.Prog_Value = old_prog + step_prog;
 
                         if (isSetSuccess)
                         {

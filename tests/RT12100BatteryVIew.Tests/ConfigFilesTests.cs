@@ -73,15 +73,15 @@ namespace RT12100BatteryVIew.Tests
             Assert.Matches("\\d{2}\\s+(\\d{2}:){2}\\d{2}\\s+(-\\s+){10,}-", offline);
 
             // Settings: a prompt before each command, whose regex accepts the example reply.
-            Assert.Contains(fonctionconfig_root.SetItemClass_List, obj => obj.Setp_List.Any(step => step.Str_Command == "date {0}"));
+            Assert.Contains(fonctionconfig_root.SetItemClass_List, obj => obj.Step_List.Any(step => step.Str_Command == "date {0}"));
             foreach (SetItemClass setitem in fonctionconfig_root.SetItemClass_List)
             {
-                for (int i = 0; i < setitem.Setp_List.Count; i++)
+                for (int i = 0; i < setitem.Step_List.Count; i++)
                 {
-                    StepClass step = setitem.Setp_List[i];
+                    StepClass step = setitem.Step_List[i];
                     if (step.Str_Type == "1")
                     {
-                        Assert.Equal("0", setitem.Setp_List[i - 1].Str_Type);
+                        Assert.Equal("0", setitem.Step_List[i - 1].Str_Type);
                         Assert.Matches(step.Str_Regex, Reply(setitem.Str_Key + ".txt"));
                         Assert.True(int.Parse(step.Str_Outtime) > 0);
                     }

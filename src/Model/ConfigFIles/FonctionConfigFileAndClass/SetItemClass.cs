@@ -43,7 +43,7 @@ namespace RT12100BatteryVIew.Model.ConfigFIles.FonctionConfigFileAndClass
         /// 所有配置内容集合
         /// </summary>
         [XmlElement(ElementName = "Step")]
-        public List<StepClass> Setp_List { get; set; }
+        public List<StepClass> Step_List { get; set; }
         
         /// <summary>
         /// 进度条
