@@ -105,19 +105,19 @@ namespace RT12100BatteryVIew.ViewModel
         /// False while a log read, an update or a setting sequence is running. Tab changes are then
         /// undone so the user cannot leave the page mid-operation.
         /// </summary>
-        private bool Can_Tabcontorl_Changed { get; set; } = true;
+        private bool Can_Tabcontrol_Changed { get; set; } = true;
 
         private int tabcontrol_selectindex;
         /// <summary>
         /// tabcontrol选择索引
         /// </summary>
-        public int Tabcontrol_Slectindex
+        public int Tabcontrol_Selectindex
         {
             get => tabcontrol_selectindex;
             set
             {
                 tabcontrol_selectindex = value;
-                PropertyChanged_Method(nameof(Tabcontrol_Slectindex));
+                PropertyChanged_Method(nameof(Tabcontrol_Selectindex));
             }
         }
 
@@ -785,7 +785,7 @@ namespace RT12100BatteryVIew.ViewModel
                         // the UI and marks the read finished.
                         Data_Return_Analysis.Running_Status = RunStatusEnum.NONESTATUS;
                         Is_Record_End = true;
-                        Can_Tabcontorl_Changed = true;
+                        Can_Tabcontrol_Changed = true;
                         WaitModel.Set();
                         break;
                     case RunStatusEnum.UpdateStatus:
@@ -825,7 +825,7 @@ namespace RT12100BatteryVIew.ViewModel
                                 // with "Program start!" and the OK/error texts.
                                 SerilPort_Manager.Verify_Strs = new List<string> { "$$" };
                                 WaitModel.Set();
-                                Can_Tabcontorl_Changed = true;
+                                Can_Tabcontrol_Changed = true;
                             }
 
                         }
@@ -973,13 +973,13 @@ namespace RT12100BatteryVIew.ViewModel
                 {
                     // While an operation is locked in, the selection is pushed back to the
                     // previous tab.
-                    if (!Can_Tabcontorl_Changed)
+                    if (!Can_Tabcontrol_Changed)
                     {
-                        Tabcontrol_Slectindex = Before_Tabcontrol_Selectindex;
+                        Tabcontrol_Selectindex = Before_Tabcontrol_Selectindex;
                         return;
                     }
 
-                    Before_Tabcontrol_Selectindex = Tabcontrol_Slectindex;
+                    Before_Tabcontrol_Selectindex = Tabcontrol_Selectindex;
                     int index = (int)obj;
                     switch (index)
                     {
@@ -1265,7 +1265,7 @@ namespace RT12100BatteryVIew.ViewModel
                     case "start_read":
                         // The tab lock is set before the read starts. It is released when the read
                         // ends or is stopped.
-                        Can_Tabcontorl_Changed = false;
+                        Can_Tabcontrol_Changed = false;
                         DataRecordRunMethod();
                         Str_Operatelog = "run_tips";
                         break;
@@ -1276,7 +1276,7 @@ namespace RT12100BatteryVIew.ViewModel
                         SetUpdateFilePath();
                         break;
                     case "update_event":
-                        Can_Tabcontorl_Changed = false;
+                        Can_Tabcontrol_Changed = false;
                         UpdateMethod();
                         Str_Operatelog = "run_tips";
                         break;
@@ -1285,7 +1285,7 @@ namespace RT12100BatteryVIew.ViewModel
                         // parameter is the Str_Key of a SetItemClass.
                         if (button_origin.CommandParameter is string)
                         {
-                            Can_Tabcontorl_Changed = false;
+                            Can_Tabcontrol_Changed = false;
                             SetFunctionMethod(button_origin.CommandParameter as string);
                             Str_Operatelog = "run_tips";
                         }
@@ -1476,7 +1476,7 @@ namespace RT12100BatteryVIew.ViewModel
                 setitemmodel.Str_Result = "setfail";
             }
 
-            Can_Tabcontorl_Changed = true;
+            Can_Tabcontrol_Changed = true;
 
         }
 
@@ -1622,7 +1622,7 @@ namespace RT12100BatteryVIew.ViewModel
 
             if (returnModelClass == null)
             {
-                Can_Tabcontorl_Changed = true;
+                Can_Tabcontrol_Changed = true;
                 return;
             }
 
@@ -1872,7 +1872,7 @@ namespace RT12100BatteryVIew.ViewModel
                 Data_Return_Analysis.Running_Status = RunStatusEnum.NONESTATUS;
                 Is_Record_End = true;
                 Complate_Percent_Record = 100;
-                Can_Tabcontorl_Changed = true;
+                Can_Tabcontrol_Changed = true;
             }
         }
 
