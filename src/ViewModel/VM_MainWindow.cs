@@ -701,7 +701,7 @@ namespace RT12100BatteryVIew.ViewModel
         /// <summary>
         /// 交互说明
         /// </summary>
-        public CommandClass Command_OpenIntercationFile { get; set; } 
+        public CommandClass Command_OpenInteractionFile { get; set; } 
 
         /// <summary>
         /// about
@@ -1067,7 +1067,7 @@ namespace RT12100BatteryVIew.ViewModel
             };
 
 
-            Command_OpenIntercationFile = new CommandClass
+            Command_OpenInteractionFile = new CommandClass
             {
                 Action_Execute = obj =>
                 {
@@ -1077,11 +1077,11 @@ namespace RT12100BatteryVIew.ViewModel
                     };
                     if (process.Start())
                     {
-                        Console.WriteLine("OpenIntercationFile success!");
+                        Console.WriteLine("OpenInteractionFile success!");
                     }
                     else
                     {
-                        Console.WriteLine("OpenIntercationFile fail!");
+                        Console.WriteLine("OpenInteractionFile fail!");
                     }
 
                 }
