@@ -12,7 +12,7 @@ namespace RT12100BatteryVIew.Model
     {
         public System.IO.Ports.SerialPort Serial_Port { get; set; }
 
-        public System.Nullable<bool> Is_Open
+        public bool? Is_Open
         {
             get { return Serial_Port?.IsOpen; }
         }
@@ -261,9 +261,8 @@ namespace RT12100BatteryVIew.Model
             {
                 this.Serial_Port.Write(byte_list, 0, byte_list.Length);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
                 return false;
             }
             return true;
@@ -387,7 +386,7 @@ namespace RT12100BatteryVIew.Model
             ushort crc16 = 0xFFFF;
             for (int i = 0; i < in_bytes.Length; i++)
             {
-                crc16 = (ushort)(crc16 ^ System.Convert.ToUInt16(in_bytes[i]));
+                crc16 = (ushort)(crc16 ^ in_bytes[i]);
                 for (int j = 0; j < 8; j++)
                 {
                     if ((crc16 & 0x01) == 1)

@@ -140,7 +140,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
                     sw.WriteLine(sb_item.ToString().Remove(0, 1));
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
             }
         }
@@ -182,7 +182,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
                     sw.WriteLine(infor.ToString());
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -203,7 +203,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
                     sw.Write(infomation);
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -312,7 +312,7 @@ namespace RT12100BatteryVIew.Model.AssistClass
 
                     //加入到集合
                     lstDataFrame.Add(frame);
-                };
+                }
 
                 return lstDataFrame;
             }
