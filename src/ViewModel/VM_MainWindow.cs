@@ -792,14 +792,13 @@ namespace RT12100BatteryVIew.ViewModel
                         // Progress below 100 carries only a log line. WaitModel is released only
                         // at 100, when UpdateEndMethod has reported the final device answer.
                         Update_Percent = arg2.ProgressPercentage;
-                        ReturnModelClass returnModelClass_UP = arg2.UserState as ReturnModelClass;
-                        if (returnModelClass_UP != null)
+                        if (returnmodelclass != null)
                         {
-                            Update_Mation_List.Add(returnModelClass_UP.Str_Return);
+                            Update_Mation_List.Add(returnmodelclass.Str_Return);
                             if (Update_Percent >= 100)
                             {
                                 Data_Return_Analysis.Running_Status = RunStatusEnum.NONESTATUS;
-                                if (returnModelClass_UP.Str_Return.Contains("Updata is OK!"))
+                                if (returnmodelclass.Str_Return.Contains("Updata is OK!"))
                                 {
                                     Vm_Dialog_Control.Is_Show_Cancel = false;
                                     Vm_Dialog_Control.Input_Type = 0;
@@ -808,7 +807,7 @@ namespace RT12100BatteryVIew.ViewModel
                                     Vm_Dialog_Control.Str_Explain = "updatesuccess";
                                     Vm_Dialog_Control.Is_Showdialog = true;
                                 }
-                                if (returnModelClass_UP.Str_Return.Contains("Updata error!"))
+                                if (returnmodelclass.Str_Return.Contains("Updata error!"))
                                 {
                                     Vm_Dialog_Control.Is_Show_Cancel = false;
                                     Vm_Dialog_Control.Input_Type = 0;
@@ -1148,15 +1147,13 @@ namespace RT12100BatteryVIew.ViewModel
             // answers NAK, the usual XMODEM start request.
             int index_data = 0;
 
-            SerilPort_Manager.UpdateHander = obj =>
+            SerilPort_Manager.UpdateHander = res =>
             {
-                byte[] res;
-                if (obj == null)
+                if (res == null)
                 {
                     return;
                 }
 
-                res = obj;
                 // A cancel request counts only after at least one frame was acknowledged. Three
                 // CAN bytes, 250 ms apart, are then sent to abort the receiver.
                 if (Status_Updateing == 2 && index_data > 0)
@@ -1613,7 +1610,7 @@ namespace RT12100BatteryVIew.ViewModel
                   /*读取第一条*/
                   string str_first = string.Empty;
                   // The first page is requested explicitly as "datalist show <type> <start>".
-                  string str_firstcommand = $"{"datalist show"} {RecordType_List[RecordType_Index].Str_Key} {Start_Num}";
+                  string str_firstcommand = $"datalist show {RecordType_List[RecordType_Index].Str_Key} {Start_Num}";
                   SerilPort_Manager.Verify_Strs = new List<string> { "$$" };
                   SerilPort_Manager.Write_Massage(str_firstcommand, 2000, out str_first);
                   return new ReturnModelClass(interFaceClass, str_first, null, RunStatusEnum.RecordData);
@@ -1635,7 +1632,7 @@ namespace RT12100BatteryVIew.ViewModel
             {
                 // Later pages are polled with an empty command, so the worker only reads further
                 // output of the running listing.
-                interFaceClass.Str_Command = $"";
+                interFaceClass.Str_Command = string.Empty;
                 Data_Return_Analysis = new ReturnModelClass(interFaceClass, string.Empty, null, RunStatusEnum.RecordData);
             }
             else
