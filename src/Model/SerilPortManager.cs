@@ -370,7 +370,7 @@ namespace RT12100BatteryVIew.Model
         /// </summary>
         /// <param name="bytes"></param>
         /// <returns></returns>
-        public bool CheckOutTools(byte[] bytes)
+        public bool VerifyCRC16(byte[] bytes)
         {
             // The frame must have at least 6 bytes; the last 2 are the CRC, sent low byte first.
             if (bytes.Length < 6)
